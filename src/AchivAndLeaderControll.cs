@@ -65,7 +65,7 @@ public class AchivAndLeaderControll : MonoBehaviour {
             {
                 // Only the player's own rank is read from the result. The 100 rows around the
                 // player are not used.
-                PlayGamesPlatform.Instance.LoadScores(GuidsGoogle.leaderBoardMain, LeaderboardStart.PlayerCentered,
+                PlayGamesPlatform.Instance.LoadScores(GPGSIds.leaderboard_top_score, LeaderboardStart.PlayerCentered,
                 100, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime,
                 (data) =>
                 {
@@ -97,7 +97,7 @@ public class AchivAndLeaderControll : MonoBehaviour {
         try
         {
             _isLoadScoreFromGPGS = true;
-            PlayGamesPlatform.Instance.LoadScores(GuidsGoogle.leaderBoardMain, LeaderboardStart.PlayerCentered,
+            PlayGamesPlatform.Instance.LoadScores(GPGSIds.leaderboard_top_score, LeaderboardStart.PlayerCentered,
              100, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime,
             (data) =>
             {

@@ -386,6 +386,7 @@ public class GameController : MonoBehaviour
 
         ui.HideUI(pause.m_SeeAdvAndPlayAgain);
         pause.IsButtonContinueForAdvClicked = true;
+        pause.UnPauseAfterResume();
     }
 
     /// <summary>
@@ -438,7 +439,7 @@ public class GameController : MonoBehaviour
 
             try
             {
-                GPGSClass.SetToLeaderboard("LEADERBOARD_ID", ScoreController.Current);
+                GPGSClass.SetToLeaderboard(GPGSIds.leaderboard_top_score, ScoreController.Current);
             }
             catch (System.Exception e)
             {
