@@ -149,7 +149,6 @@ public class PauseController : MonoBehaviour {
 	}
 
 	public void DoPause () {
-		DoStopTime ();
 		if (!IsPause && gController.IsPlay) {
 			if (m_PauseCanvas) {
 				m_PauseCanvas.SetActive (true);
@@ -166,6 +165,7 @@ public class PauseController : MonoBehaviour {
 			m_PauseBtnImage.sprite = m_PlayIcon;
 			isUnPauseBtnLocked = false;
 		}
+		DoStopTime ();
 	}
 
 	private void DoStopTime () {

@@ -64,6 +64,13 @@ public class Play
         return Run("answer no", "click Scripts StartNewGame");
     }
 
+    /// <summary>The player touches a new object of that prefab, through the `hit` command.</summary>
+    public Play Hit(string prefab)
+    {
+        Run("hit " + SpawnOnPlayer(prefab).tag);
+        return this;
+    }
+
     public GameObject Obj(string name) { return Scene.Find(name); }
     public T Get<T>(string name) { return Scene.Find(name).GetComponent<T>(); }
     public string Text(string name) { return Get<Text>(name).text; }
@@ -83,8 +90,7 @@ public class Play
     {
         FieldController field = Game.field;
         Vector3 at = Scene.Player.transform.position;
-        field.Spawn(Obj(prefab), at.x, at.y, field.backgroundScript.Layers[0]);
-        EngineHost.Frame();
+        field.Spawn(Obj(prefab), at.x, at.y, field.backgroundScript.Layers.OrderBy(l => Math.Abs(l.position.y - at.y)).First());
         return EngineHost.Objects.Last(g => g.name == prefab + "(Clone)");
     }
 }
