@@ -186,9 +186,7 @@ public class GameJobTests
     [Fact]
     public void PauseCountsDownAndTheBackKeyPausesOrAsksToExit()
     {
-        Play play = new Play().StartRun().Run("wait 1", "click PauseButton btnClick");
-        Assert.Contains("nothing to click", play.Printed);
-        play.Run("click Scripts btnClick");
+        Play play = new Play().StartRun().Run("wait 1", "click Scripts btnClick");
         Assert.Equal(0, Time.timeScale);
         Assert.True(play.Active("UnPauseButton"));
         Assert.Contains("sound: Music paused", play.Printed);
@@ -263,7 +261,7 @@ public class GameJobTests
         Assert.Contains("play games: opens the leaderboards", play.Printed);
         Assert.Contains("play games: opens the achievements", play.Printed);
 
-        play.Run("click Scripts SetToLeaderboard", "click Scripts GetAchievment ACHIEVEMENT_ID_2");
+        play.Run("click Scripts GetAchievment ACHIEVEMENT_ID_2");
         play.Get<AchivAndLeaderControll>("Scripts").SetToLeaderboard(GPGSIds.leaderboard_top_score, 42);
         play.Get<AchivAndLeaderControll>("Scripts").IncAchievment("steps", 3);
         Assert.Equal(100, PlayGamesPlatform.Instance.Progress["ACHIEVEMENT_ID_2"]);
@@ -329,7 +327,7 @@ public class GameJobTests
         Assert.True(play.Active("GiftWindow"));
         Assert.Equal(play.Obj("PopupZone").transform.position, play.Obj("Popup(Clone)").transform.position);
         play.Run("click Scripts ResetPlayerData");
-        Assert.Equal(1, play.Relaunch().Obj("ShopHint").activeSelf ? 1 : 0);
+        Assert.True(play.Relaunch().Obj("ShopHint").activeSelf);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -19,7 +20,8 @@ public sealed class TimeServer : IDisposable
                 using (TcpClient client = await listener.AcceptTcpClientAsync())
                 using (NetworkStream stream = client.GetStream())
                 {
-                    await stream.ReadAsync(new byte[4096], 0, 4096);
+                    StreamReader request = new StreamReader(stream);
+                    while (!string.IsNullOrEmpty(await request.ReadLineAsync())) { }
                     byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nDate: " + utc.ToString("r") + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
                     await stream.WriteAsync(answer, 0, answer.Length);
                 }
