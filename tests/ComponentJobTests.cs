@@ -43,7 +43,7 @@ public class ComponentJobTests
         EngineHost.Frame();
         Assert.Equal(1, body.velocity.y);
         Assert.Equal(2, plBody.gravityScale);
-        Assert.Equal(new Vector2(7.625f, 1), ((BoxCollider2D)GameObject.Find("collTop").GetComponent<BoxCollider2D>()).size);
+        Assert.Equal(new Vector2(7.625f, 1), GameObject.Find("collTop").GetComponent<BoxCollider2D>().size);
 
         field.Play();
         Frames(1.01f);

@@ -167,12 +167,12 @@ namespace UnityEngine
                         foreach (Component c in part.components) c.destroyed = true;
                     }
                     g.transform.parent = null;
-                    objects.RemoveAll(o => o.destroyed);
-                    components.RemoveAll(c => c.destroyed);
                 }
                 else
                     d.Key.destroyed = true;
             }
+            objects.RemoveAll(o => o.destroyed);
+            components.RemoveAll(c => c.destroyed);
         }
 
         /// <summary>Clones the object with its children and components, pointing their references inside it at the clones.</summary>
@@ -200,17 +200,8 @@ namespace UnityEngine
             map[original] = copy;
             foreach (Component c in original.components)
             {
-                Component cc = (Component)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null);
-                if (cc is MonoBehaviour mb) mb.awoken = mb.started = false;
-                if (cc is Transform t)
-                {
-                    typeof(Transform).GetField("children", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, new List<Transform>());
-                    typeof(Transform).GetField("parentTransform", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, null);
-                    t.localPosition = Vector3.zero;
-                    copy.components.Clear();
-                    components.Remove(copy.transform);
-                    typeof(GameObject).GetProperty("transform").SetValue(copy, t);
-                }
+                Component cc = c.CloneComponent();
+                if (cc is Transform t) copy.SetTransform(t);
                 copy.Attach(cc);
                 map[c] = cc;
             }

@@ -110,11 +110,18 @@ namespace UnityEngine
             if (c is Transform t)
             {
                 t.Adopt(transform);
-                components.Remove(transform);
-                transform = t;
+                SetTransform(t);
             }
             Attach(c);
             return c;
+        }
+
+        /// <summary>Drops the current Transform so that t, attached next, takes its place.</summary>
+        internal void SetTransform(Transform t)
+        {
+            components.Remove(transform);
+            EngineHost.components.Remove(transform);
+            transform = t;
         }
 
         public T GetComponent<T>()
@@ -165,6 +172,12 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
+        /// <summary>A copy for Instantiate, not yet attached to any object.</summary>
+        internal virtual Component CloneComponent()
+        {
+            return (Component)MemberwiseClone();
+        }
+
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
@@ -178,6 +191,13 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
+
+        internal override Component CloneComponent()
+        {
+            MonoBehaviour copy = (MonoBehaviour)base.CloneComponent();
+            copy.awoken = copy.started = false;
+            return copy;
+        }
 
         /// <summary>Calls the method of that name, private ones included, after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time)

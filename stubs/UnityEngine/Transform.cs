@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
@@ -42,6 +42,16 @@ namespace UnityEngine
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
+        }
+
+        /// <summary>A copy with no parent and no children, at the origin.</summary>
+        internal override Component CloneComponent()
+        {
+            Transform copy = (Transform)base.CloneComponent();
+            copy.children = new List<Transform>();
+            copy.parentTransform = null;
+            copy.localPosition = Vector3.zero;
+            return copy;
         }
 
         internal void Adopt(Transform old)
