@@ -52,7 +52,7 @@ public class Commands
                 EngineHost.Frame();
                 break;
             case "hit":
-                Hit(arg);
+                Hit(arg, words.Length > 2 ? words[2] : null);
                 break;
             case "answer":
                 if (!MobileNativeDialog.AnswerOldest(arg == "yes" ? MNDialogResult.YES : MNDialogResult.NO))
@@ -102,6 +102,11 @@ public class Commands
         if (arg != null)
         {
             Type type = method.GetParameters()[0].ParameterType;
+            if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && !Scene.Find(arg))
+            {
+                EngineHost.Print("nothing to click: " + objectName + " " + methodName + " " + arg);
+                return;
+            }
             if (type == typeof(string)) args = new object[] { arg };
             else if (type == typeof(GameObject)) args = new object[] { Scene.Find(arg) };
             else if (typeof(Component).IsAssignableFrom(type)) args = new object[] { Scene.Find(arg).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) };
@@ -117,11 +122,17 @@ public class Commands
         }
     }
 
-    /// <summary>The player touches the nearest live object with that tag, or the scene object of that name.</summary>
-    private void Hit(string tagOrName)
+    /// <summary>The player, or the scene object named BY, touches the nearest live object with that tag, or the scene object of that name.</summary>
+    private void Hit(string tagOrName, string byName)
     {
-        Vector3 at = scene.Player.transform.position;
-        GameObject other = EngineHost.Objects.Where(g => g.tag == tagOrName && g != scene.Player && g.activeInHierarchy)
+        GameObject by = byName == null ? scene.Player : Scene.Find(byName);
+        if (!by)
+        {
+            EngineHost.Print("nothing to hit from: " + byName);
+            return;
+        }
+        Vector3 at = by.transform.position;
+        GameObject other = EngineHost.Objects.Where(g => g.tag == tagOrName && g != by && g.activeInHierarchy)
             .OrderBy(g => (g.transform.position - at).magnitude).FirstOrDefault() ?? GameObject.Find(tagOrName);
         if (!other)
         {
@@ -129,6 +140,6 @@ public class Commands
             return;
         }
         EngineHost.Print("hit: " + other.name);
-        EngineHost.Contact(scene.Player, other);
+        EngineHost.Contact(by, other);
     }
 }

@@ -189,6 +189,7 @@ public class GameJobTests
         Play play = new Play().StartRun().Run("wait 1", "click Scripts btnClick");
         Assert.Equal(0, Time.timeScale);
         Assert.True(play.Active("UnPauseButton"));
+        Assert.False(play.Active("SeeAdvButton"));
         Assert.Contains("sound: Music paused", play.Printed);
         play.Run("click Scripts btnClick", "wait 0.02");
         Assert.Equal("2", play.Text("PauseText"));
@@ -336,7 +337,7 @@ public class GameJobTests
         Play play = new Play();
         Assert.Equal(3.5f, play.Obj("WallTop").transform.position.y - Camera.main.transform.position.y, 3);
         Assert.Equal(new Vector2(7.625f, 1), play.Get<BoxCollider2D>("WallBottom").size);
-        Assert.Equal(-2.8125f - 0.5f, play.Obj("WallLeft").transform.position.x, 3);
+        Assert.Equal(-2.8125f - 2.5f, play.Obj("WallLeft").transform.position.x, 3);
         Assert.Equal(new Vector2(5, 12), play.Get<BoxCollider2D>("WallRight").size);
     }
 }
