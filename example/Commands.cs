@@ -102,14 +102,15 @@ public class Commands
         if (arg != null)
         {
             Type type = method.GetParameters()[0].ParameterType;
-            if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && !Scene.Find(arg))
+            GameObject named = Scene.Find(arg);
+            if ((type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && !named)
             {
                 EngineHost.Print("nothing to click: " + objectName + " " + methodName + " " + arg);
                 return;
             }
             if (type == typeof(string)) args = new object[] { arg };
-            else if (type == typeof(GameObject)) args = new object[] { Scene.Find(arg) };
-            else if (typeof(Component).IsAssignableFrom(type)) args = new object[] { Scene.Find(arg).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) };
+            else if (type == typeof(GameObject)) args = new object[] { named };
+            else if (typeof(Component).IsAssignableFrom(type)) args = new object[] { named.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) };
             else args = new object[] { Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) };
         }
         try
