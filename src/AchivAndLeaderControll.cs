@@ -87,8 +87,8 @@ public class AchivAndLeaderControll : MonoBehaviour {
     /// </summary>
     public void LoadSavedScoreInGPGS()
     {
-        // This blocks a second request while one is pending. The flag is cleared only when the
-        // result callback runs.
+        // This blocks a second request while one is pending. The flag is cleared when the result
+        // callback runs or the request fails.
         if (_isLoadScoreFromGPGS)
         {
             MobileNativeMessage msg = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("ui_text_wait_for"));
@@ -101,22 +101,32 @@ public class AchivAndLeaderControll : MonoBehaviour {
              100, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime,
             (data) =>
             {
-                // Order matters: the server value goes into a freshly reset score before SetBest
-                // records it, and the score is reset again afterwards.
-                ScoreController.Reset(false);
-                // Convert.ToInt32 turns a null string into 0 and throws on text that is not a
-                // plain integer.
-                ScoreController.Add(Convert.ToInt32(data.PlayerScore.formattedValue));
-                ScoreController.SetBest();
-                ScoreController.Reset(true);
-                UIController.UpdateScoreUIByBest();
-                _isLoadScoreFromGPGS = false;
-                MobileNativeMessage msg_2 = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("text_action_succes"));
+                try
+                {
+                    // Order matters: the server value goes into a freshly reset score before SetBest
+                    // records it, and the score is reset again afterwards.
+                    ScoreController.Reset(false);
+                    // Convert.ToInt32 turns a null string into 0 and throws on text that is not a
+                    // plain integer.
+                    ScoreController.Add(Convert.ToInt32(data.PlayerScore.formattedValue));
+                    ScoreController.SetBest();
+                    ScoreController.Reset(true);
+                    UIController.UpdateScoreUIByBest();
+                    _isLoadScoreFromGPGS = false;
+                    MobileNativeMessage msg_2 = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("text_action_succes"));
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e.StackTrace);
+                    _isLoadScoreFromGPGS = false;
+                    MobileNativeMessage msg = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("text_universal_error"));
+                }
             });
         }
         catch (Exception e)
         {
             Debug.LogError(e.StackTrace);
+            _isLoadScoreFromGPGS = false;
             MobileNativeMessage msg = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("text_universal_error"));
         }
     }

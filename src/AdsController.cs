@@ -45,6 +45,8 @@ public class AdsController : MonoBehaviour
         Invoke(nameof(ShowAdCancelMsg), ADV_TIMEOUT);
         if (Advertisement.IsReady(videoType))
             Advertisement.Show(videoType, options);
+        else
+            AdCallbackhandler(ShowResult.Failed);
     }
 
     private void ShowAdCancelMsg()

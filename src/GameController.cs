@@ -137,6 +137,11 @@ public class GameController : MonoBehaviour
         DoGameOver += GameOver;
     }
 
+    void OnDestroy()
+    {
+        DoGameOver -= GameOver;
+    }
+
     /// <summary>
     /// Установит энергию игрока на максимум
     /// </summary>
@@ -300,7 +305,7 @@ public class GameController : MonoBehaviour
             ui.SetTextBestScoreInGameOverScreen(ScoreController.Best.ToString());
         }
 
-        curEnergyDecrease = energyDecreaseMinVal * curEnergyDecreaseMultyplyer;
+        curEnergyDecrease = energyDecreaseMinVal * normalEnergyDecreaseMultyplyer;
         InvokeRepeating("EnergyDoDecrease", timeToDecrease, timeToDecrease);
 
         SetEnergyValToStart();
@@ -426,15 +431,15 @@ public class GameController : MonoBehaviour
         {
             ScoreController.SetBest(); // Установить лучший счёт
 
-            if (ScoreController.Current >= 100 && ScoreController.Current < 200)
+            if (ScoreController.Current >= 100)
                 GPGSClass.GetAchievment("ACHIEVEMENT_ID_100");
-            else if (ScoreController.Current >= 200 && ScoreController.Current < 300)
+            if (ScoreController.Current >= 200)
                 GPGSClass.GetAchievment("ACHIEVEMENT_ID_200");
-            else if (ScoreController.Current >= 300 && ScoreController.Current < 400)
+            if (ScoreController.Current >= 300)
                 GPGSClass.GetAchievment("ACHIEVEMENT_ID_300");
-            else if (ScoreController.Current >= 400 && ScoreController.Current < 500)
+            if (ScoreController.Current >= 400)
                 GPGSClass.GetAchievment("ACHIEVEMENT_ID_400");
-            else if (ScoreController.Current >= 500)
+            if (ScoreController.Current >= 500)
                 GPGSClass.GetAchievment("ACHIEVEMENT_ID_500");
 
             try

@@ -40,7 +40,7 @@ public class Parallax2DBackground : MonoBehaviour
 	void Update () {
 		if (parallax) {
 			float deltaY = cameraTransform.position.y - lastCameraY;
-			transform.position += Vector3.right * (deltaY * parallaxSpeed);
+			transform.position += Vector3.up * (deltaY * parallaxSpeed);
 		}
 		lastCameraY = cameraTransform.position.y;
 

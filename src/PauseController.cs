@@ -104,7 +104,7 @@ public class PauseController : MonoBehaviour {
 			}
 		}
 
-		if (Input.GetKeyDown (KeyCode.Escape) && gController.IsPlay) {
+		if (Input.GetKeyDown (KeyCode.Escape) && gController.IsPlay && !IsPause) {
 			DoPause (0.5f);
 		}
 	}

@@ -51,6 +51,8 @@ public class PlayerAccelerator : MonoBehaviour
             playerBody.gravityScale = playerGravityAccelerate;
             playerCachedBody = playerBody;
             isAccelerate = true;
+            // A delayed effect shutoff of the last boost must not hide this one.
+            CancelInvoke("CancelEffect");
             // Unity finds the method by its name, so this string must match the method name.
             Invoke("CancelAccelerate", playerAccelerateTime);
 

@@ -88,7 +88,7 @@ public class PlayerController : MonoBehaviour {
 
     #region Player_Settings
     /// <summary>
-    /// Gravity values are negative. Code that compares speeds compares their magnitudes.
+    /// Gravity values are negative. FixedUpdate compares their magnitudes.
     /// </summary>
     [Header("Начальная сила гравитации")]
     [SerializeField]
@@ -220,13 +220,13 @@ public class PlayerController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Adds slowPower to gravity. If the result's magnitude would not exceed minSpeed's, gravity is
-    /// set to minSpeed instead. Example: -0.8 + 1 = 0.2, which is under 0.33, so -0.33; -1.5 + 1 =
+    /// Adds slowPower to gravity. If the result would not be stronger than minSpeed, gravity is set
+    /// to minSpeed instead. Example: -0.8 + 1 = 0.2, which is above -0.33, so -0.33; -1.5 + 1 =
     /// -0.5 is kept.
     /// </summary>
     public void DoSlow (float slowPower)
     {
-        if (plBody && Mathf.Abs(plBody.gravityScale + slowPower) > Mathf.Abs(minSpeed))
+        if (plBody && plBody.gravityScale + slowPower < minSpeed)
             plBody.gravityScale += slowPower;
         else if (plBody ) plBody.gravityScale = (minSpeed);
     }
@@ -444,6 +444,7 @@ public class PlayerController : MonoBehaviour {
     {
         // When the boost ends, IsCancelled turns gravity growth back on through
         // PlayerCanAccelerate.
+        plAccelerator.IsCancelled -= new PlayerAccelerator.AccelerateCancelledEventHandler(PlayerCanAccelerate);
         plAccelerator.IsCancelled += new PlayerAccelerator.AccelerateCancelledEventHandler(PlayerCanAccelerate);
 
         if (plAccelerator)

@@ -62,7 +62,7 @@ public class SetFieldConstraint : MonoBehaviour {
 
             /// ---------- для боковых -------------------
             
-            float offsetWally = collLeft.size.x / 2; // отступ = половина ширины одного спрайта
+            float offsetWally = widthSideWalls / 2; // отступ = половина ширины одного спрайта
 
             collLeft.gameObject.transform.position = new Vector3 (-(fieldSize.x / 2) - offsetWally, 0, 0);
             collRight.gameObject.transform.position = new Vector3 ((fieldSize.x / 2) + offsetWally, 0, 0);

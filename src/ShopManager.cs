@@ -40,6 +40,7 @@ public class ShopManager : MonoBehaviour
 		}
 
 		if (!IsSkinByed(0))	{
+			m_SkinItem[0].ButtonState = ShopItem.m_ButtonState.CAN_SELECT;
 			BuyOrSelectSkin(m_SkinItem[0]);
 			BuySkin(0);
 		}
@@ -54,6 +55,12 @@ public class ShopManager : MonoBehaviour
 		}
 
 		GetSkinItem += _GetSkinItem;
+	}
+
+	private void OnDestroy()
+	{
+		BuyOrSelectSkin_Click -= BuyOrSelectSkin;
+		GetSkinItem -= _GetSkinItem;
 	}
 
 	public void BuyOrSelectSkin(ShopItem item)

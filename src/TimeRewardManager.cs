@@ -73,7 +73,7 @@ public class TimeRewardManager : MonoBehaviour
             {
                 timeBtn.SetGiftState(true);
                 timeBtn.SetTextState(false);
-                timeBtn.SetButtonEnabled(true);
+                timeBtn.SetButtonEnabled(false);
                 Debug.LogWarning("[TimeRewardManager] Time not sync!");
             }
         }

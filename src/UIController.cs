@@ -132,6 +132,15 @@ public class UIController : MonoBehaviour
 		hideWaitFor += HideWaitForText;
 	}
 
+	private void OnDestroy()
+	{
+		IsMoneyUINeedToUpdate -= UpdateAllMoneyUI;
+		UpdateScoreUIByBest -= UpdateBestUI;
+
+		showWaitFor -= ShowWaitForText;
+		hideWaitFor -= HideWaitForText;
+	}
+
 	private void ShowWaitForText() /*ShowWaitForText*/ {
 		ShowUI (_waitForText);
 	}

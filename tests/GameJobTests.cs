@@ -169,6 +169,12 @@ public class GameJobTests
         Assert.Equal(3, PlayGamesPlatform.Instance.Scores[GPGSIds.leaderboard_top_score]);
         Assert.Equal(1, GameController.GamesPlayed);
         Assert.Empty(play.Live("Friend"));
+
+        play.Run("click Scripts StartNewGame");
+        ScoreController.Add(300);
+        play.Run("click Scripts GameOver");
+        Assert.Equal(new[] { 100.0, 100, 100 }, new[] { 100, 200, 300 }.Select(n => PlayGamesPlatform.Instance.Progress["ACHIEVEMENT_ID_" + n]));
+        Assert.False(PlayGamesPlatform.Instance.Progress.ContainsKey("ACHIEVEMENT_ID_400"));
     }
 
     [Fact]

@@ -50,7 +50,7 @@ public class RuleTests
         Assert.Equal(0, MoneyController.GetCurrent());
         Assert.False(play.Active("GiftWindow"));
         Assert.Contains("message: Message | No connection: the gift needs the internet.", play.Printed);
-        Assert.True(play.Get<Button>("GiftButton").enabled);
+        Assert.False(play.Get<Button>("GiftButton").enabled);
     }
 
     [Fact]
@@ -82,7 +82,9 @@ public class RuleTests
     [Fact]
     public void DamageIsFollowedByAShortInvulnerability()
     {
-        Play play = new Play().StartRun().Run("axis 1", "wait 1").Hit("Enemy").Hit("Enemy");
+        Play play = new Play().StartRun().Run("axis 1", "wait 1").Hit("Enemy");
+        Assert.Equal(-0.33f, play.Scene.Player.GetComponent<Rigidbody2D>().gravityScale);
+        play.Hit("Enemy");
         Assert.Equal(50, play.Energy);
         play.Run("wait 1.6").Hit("Enemy");
         Assert.Equal(0, play.Energy);
@@ -189,6 +191,24 @@ public class RuleTests
         EngineHost.Frame();
         Assert.Equal(30, changed.transform.position.y);
         Assert.Equal(new[] { 0f, 10f, 20f, 30f }, background.Layers.Select(l => l.position.y).OrderBy(y => y));
+
+        background.scrolling = false;
+        background.parallax = true;
+        background.parallaxSpeed = 0.5f;
+        camera.position = new Vector3(0, 19, -10);
+        EngineHost.Frame();
+        Assert.Equal(new Vector3(0, 2, 0), background.transform.position);
+    }
+
+    [Fact]
+    public void DestroyedScriptsLeaveNoStaticHandlers()
+    {
+        Play play = new Play().Run("answer no");
+        UnityEngine.Object.Destroy(play.Scene.Scripts);
+        EngineHost.Frame();
+        Assert.Null(ShopManager.BuyOrSelectSkin_Click);
+        Assert.Null(UIController.showWaitFor);
+        Assert.Null(GameController.DoGameOver);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop: the host (the start, or a test) calls Frame() for each fixed
 // step. Messages are found by name, as Unity does: Awake, Start, FixedUpdate, Update,
-// OnTriggerEnter2D, OnCollisionEnter2D; Invoke calls run on scaled time.
+// OnTriggerEnter2D, OnCollisionEnter2D, OnDestroy; Invoke calls run on scaled time.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -164,15 +164,24 @@ namespace UnityEngine
                     foreach (GameObject part in g.SelfAndDescendants().ToArray())
                     {
                         part.destroyed = true;
-                        foreach (Component c in part.components) c.destroyed = true;
+                        foreach (Component c in part.components) Destroyed(c);
                     }
                     g.transform.parent = null;
                 }
+                else if (d.Key is Component c)
+                    Destroyed(c);
                 else
                     d.Key.destroyed = true;
             }
             objects.RemoveAll(o => o.destroyed);
             components.RemoveAll(c => c.destroyed);
+        }
+
+        /// <summary>OnDestroy for a behaviour that has woken, then the component is gone.</summary>
+        static void Destroyed(Component c)
+        {
+            if (c is MonoBehaviour b && b.awoken) Send(b, "OnDestroy");
+            c.destroyed = true;
         }
 
         /// <summary>Clones the object with its children and components, pointing their references inside it at the clones.</summary>
