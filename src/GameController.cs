@@ -412,7 +412,7 @@ public class GameController : MonoBehaviour
         playerControl.PlAnimator.SetBool("isAlive", false);
         playerControl.Reset();
 
-        curEnergyDecrease = energyDecreaseMinVal * curEnergyDecreaseMultyplyer;
+        curEnergyDecrease = energyDecreaseMinVal * normalEnergyDecreaseMultyplyer;
         CancelInvoke("EnergyDoDecrease");
         
         pause.hidePauseButton();
