@@ -8,7 +8,7 @@ public class UIController : MonoBehaviour
 	[Header("> Окна")]
 	[Header("Главное меню")]
 	[SerializeField]
-	private GameObject m_MainMenu; /*m_MainMenu*/
+	private GameObject m_MainMenu;
 	public GameObject MainMenu { get { return m_MainMenu; } }
 
 	[Header("Игровое")]
@@ -18,94 +18,92 @@ public class UIController : MonoBehaviour
 
 	[Header("Уведомление об активации бонуса")]
 	[SerializeField]
-	private GameObject m_BonusActivatedWindow; /*m_BonusActivatedWindow*/
+	private GameObject m_BonusActivatedWindow;
 
 	[Header("Окно предложения х2 монет за рекламу")]
 	[SerializeField]
-	private GameObject m_AdvForMoneyOffer; /*m_AdvForMoneyOffer*/
+	private GameObject m_AdvForMoneyOffer;
 	public GameObject AdvForMoneyOffer { get { return m_AdvForMoneyOffer; } }
 
 	[Header("Текст ожидания")]
 	[SerializeField]
-	private GameObject _waitForText; /*_waitForText*/
+	private GameObject _waitForText;
 
 	public delegate void ShowWaitFor();
-	public static ShowWaitFor showWaitFor; /*showWaitFor*/
+	public static ShowWaitFor showWaitFor;
 
 	public delegate void HideWaitFor();
-	public static HideWaitFor hideWaitFor; /*hideWaitFor*/
+	public static HideWaitFor hideWaitFor;
 
 	[Header("Смена управления")]
 	[SerializeField]
-	private Button m_SelectTouch; /*m_SelectTouch*/
+	private Button m_SelectTouch;
 
 	[SerializeField]
-	private Button m_SelecTouchhand; /*m_SelecTouchhand*/
+	private Button m_SelecTouchhand;
 
 	[SerializeField]
-	private Button m_SelectTilt; /*m_SelectTilt*/
+	private Button m_SelectTilt;
 
 	[Header("> В игре")]
 	[Header("Область для предупреждения")]
 	[SerializeField]
-	private GameObject m_WarningUIField; /*m_WarningUIField*/
+	private GameObject m_WarningUIField;
 	private static GameObject WarningUIField;
 	public static GameObject WarningUIField1 { get { return WarningUIField; } }
 
 	[Header("Результат в процессе игры")]
 	[SerializeField]
-	private Text m_CurScoreInGame; /*m_CurScoreInGame*/
+	private Text m_CurScoreInGame;
 
-	public static string TXT_NULL_SCORE = "0"; /*TXT_NULL_SCORE*/
+	public static string TXT_NULL_SCORE = "0";
 
 	[Header("Лучший результат в процессе игры")]
 	[SerializeField]
-	private Text m_BestScoreInGame; /*m_BestScoreInGame*/
+	private Text m_BestScoreInGame;
 	public Text BestScoreInGame { get { return m_BestScoreInGame; } }
 
 	[Header("Валюта")]
 	[SerializeField]
-	private Text m_MoneyInGame; /*m_MoneyInGame*/
+	private Text m_MoneyInGame;
 	public Text MoneyInGame { get { return m_MoneyInGame; } }
 
 	[Header("Общий обьект с текстом и иконкой валюты")]
 	[SerializeField]
-	private GameObject m_MoneyInGamePanel; /*m_MoneyInGamePanel*/
+	private GameObject m_MoneyInGamePanel;
 	public GameObject MoneyInGamePanel { get { return m_MoneyInGamePanel; } }
 
 	[Header("> Текстовки в окне после проигрыша")]
 	[Header("Результат игровой сессии")]
 	[SerializeField]
-	private Text m_CurScoreInGameOverScreen; /*m_CurScoreInGameOverScreen*/
+	private Text m_CurScoreInGameOverScreen;
 
 	[Header("Лучший результат")]
 	[SerializeField]
-	private Text m_BestScoreInGameOverScreen; /*m_BestScoreInGameOverScreen*/
+	private Text m_BestScoreInGameOverScreen;
 
 	[Header("> Текстовки в магазине")]
 	[Header("Валюта")]
 	[SerializeField]
-	private Text m_MoneyInShop; /*m_MoneyInShop*/
+	private Text m_MoneyInShop;
 
 	[Header("> Настройки смены языка")]
 	[SerializeField]
-	private Button m_btnRus; /*m_btnRus*/
+	private Button m_btnRus;
 	[SerializeField]
-	private Button m_btnEng; /*m_btnEng*/
+	private Button m_btnEng;
 
-	private GameObject m_CurrentAnimUIObj; /*m_CurrentAnimUIObj*/
+	private GameObject m_CurrentAnimUIObj;
 
-	#region NATIVE_CLASSES
-	public delegate void UpdateScoreByBestUI(); /*UpdateScoreByBestUI*/
-	public static UpdateScoreByBestUI UpdateScoreUIByBest; /*UpdateScoreUIByBest*/
-	#endregion
+	public delegate void UpdateScoreByBestUI();
+	public static UpdateScoreByBestUI UpdateScoreUIByBest;
 	[Header("> Другое")]
 	[Header("Время анимации элемента интерфейса")]
 	[SerializeField]
-	private float m_AnimTimeOut = 0.75f; /*m_AnimTimeOut*/
+	private float m_AnimTimeOut = 0.75f;
 
-	public delegate void UpdateMoneyUI(); /*UpdateMoneyUI*/
-	public static UpdateMoneyUI IsMoneyUINeedToUpdate; /*IsMoneyUINeedToUpdate*/
+	public delegate void UpdateMoneyUI();
+	public static UpdateMoneyUI IsMoneyUINeedToUpdate;
 
 	/// <summary>
 	/// Получает канвас игрового UI.
@@ -141,24 +139,24 @@ public class UIController : MonoBehaviour
 		hideWaitFor -= HideWaitForText;
 	}
 
-	private void ShowWaitForText() /*ShowWaitForText*/ {
+	private void ShowWaitForText() {
 		ShowUI (_waitForText);
 	}
 
-	private void HideWaitForText() /*HideWaitForText*/ {
+	private void HideWaitForText() {
 		HideUI (_waitForText);
 	}
 
-	private void UpdateBestUI() /*UpdateBestUI*/ {
+	private void UpdateBestUI() {
 		SetTextCurScoreInGame(ScoreController.Best + string.Empty);
 	}
 
-	private void UpdateAllMoneyUI() /*UpdateAllMoneyUI*/ {
+	private void UpdateAllMoneyUI() {
 		SetTextMoneyInGame(MoneyController.GetCurrent().ToString());
 		SetTextMoneyInShop(MoneyController.GetCurrent().ToString());
 	}
 
-	public void SetLangButtonIntaractable() /*SetLangButtonIntaractable*/ {
+	public void SetLangButtonIntaractable() {
 		if (UI_LangChanger.GetLangCode() == UI_LangChanger.locCodeEng) {
 			if (m_btnRus) {
 				m_btnRus.interactable = true;
@@ -178,28 +176,28 @@ public class UIController : MonoBehaviour
 
 	#region SET_TEXT
 	//The method sets the money value to be displayed by the corresponding object in the game.
-	public void SetTextMoneyInGame(string val) /*SetTextMoneyInGame*/{
+	public void SetTextMoneyInGame(string val) {
 		if (m_MoneyInGame) {
 			m_MoneyInGame.text = val;
 		}
 	}
 
 	//The method sets the money value to be displayed by the corresponding object in the shop.
-	public void SetTextMoneyInShop(string val) /*SetTextMoneyInShop*/{
+	public void SetTextMoneyInShop(string val) {
 		if (m_MoneyInShop) {
 			m_MoneyInShop.text = val;
 		}
 	}
 
 	//The method sets the count of successfully overcome obstacles value to  be displayed by the corresponding object in the game.
-	public void SetTextCurScoreInGame(string val) /*SetTextCurScoreInGame*/{
+	public void SetTextCurScoreInGame(string val) {
 		if (m_CurScoreInGame) {
 			m_CurScoreInGame.text = val;
 		}
 	}
 
 	//The method sets the record value to be displayed by the corresponding object in the game.
-	public void SetTextBestScoreInGame(string val) /*SetTextBestScoreInGame*/{
+	public void SetTextBestScoreInGame(string val) {
 		if (m_BestScoreInGame) {
 			m_BestScoreInGame.text = val;
 		}
@@ -207,13 +205,13 @@ public class UIController : MonoBehaviour
 	#endregion
 
 	#region SET_TEXT
-	public void SetTextCurScoreInGameOverScreen(string val) /*SetTextCurScoreInGameOverScreen*/ {
+	public void SetTextCurScoreInGameOverScreen(string val) {
 		if (m_CurScoreInGameOverScreen) {
 			m_CurScoreInGameOverScreen.text = val;
 		}
 	}
 
-	public void SetTextBestScoreInGameOverScreen(string val) /*SetTextBestScoreInGameOverScreen*/ {
+	public void SetTextBestScoreInGameOverScreen(string val) {
 		if (m_BestScoreInGameOverScreen) {
 			m_BestScoreInGameOverScreen.text = val;
 		}
@@ -221,24 +219,24 @@ public class UIController : MonoBehaviour
 	#endregion
 
 	#region CHANGE_BUTTON_STATE
-	public void DisableButton(Button btn) /*DisableButton*/ {
+	public void DisableButton(Button btn) {
 		btn.interactable = false;
 	}
 
-	public void EnableButton(Button btn) /*EnableButton*/ {
+	public void EnableButton(Button btn) {
 		btn.interactable = true;
 	}
 	#endregion
 
 	#region UI_BONUS
-	public void ShowSuccesBonusActivateWindow() /*ShowSuccesBonusActivateWindow*/ {
+	public void ShowSuccesBonusActivateWindow() {
 		if (m_BonusActivatedWindow) {
 			ShowUIWithAnim (m_BonusActivatedWindow);
 		}
 		Invoke ("InvokeToHide_BonusActivatedWindow", 2);
 	}
 
-	private void InvokeToHide_BonusActivatedWindow() /*InvokeToHide_BonusActivatedWindow*/ {
+	private void InvokeToHide_BonusActivatedWindow() {
 		if (m_BonusActivatedWindow) {
 			hideUIUIWithTimeOut (m_BonusActivatedWindow);
 		}
@@ -246,11 +244,11 @@ public class UIController : MonoBehaviour
 	#endregion
 
 	#region CONTROL_CHANGER_RULES
-	public void SetStateForSelectTouch(bool interactable) /*SetStateForSelectTouch*/{
+	public void SetStateForSelectTouch(bool interactable) {
 		m_SelecTouchhand.interactable = m_SelectTouch.interactable = interactable;
 	}
 
-	public void SetStateForSelectTilt(bool interactable) /*SetStateForSelectTilt*/{
+	public void SetStateForSelectTilt(bool interactable) {
 		m_SelectTilt.interactable = interactable;
 	}
 	#endregion
@@ -260,7 +258,7 @@ public class UIController : MonoBehaviour
 	/// Функция отображения UI в случае, если нет анимации.
 	/// </summary>
 	/// <param name="obj">Объект UI</param>
-	public void ShowUI(GameObject obj) /*ShowUI*/
+	public void ShowUI(GameObject obj)
 	{
 		obj.SetActive(true);
 	}
@@ -269,7 +267,7 @@ public class UIController : MonoBehaviour
 	/// Функция скрытия UI в случае, если нет анимации.
 	/// </summary>
 	/// <param name="obj">Объект UI</param>
-	public void HideUI(GameObject obj) /*HideUI*/
+	public void HideUI(GameObject obj)
 	{
 		obj.SetActive(false);
 	}
@@ -278,7 +276,7 @@ public class UIController : MonoBehaviour
 	/// Функция отображения UI объекта с анимацией.
 	/// </summary>
 	/// <param name="obj">Объект UI</param>
-	public void ShowUIWithAnim(GameObject _obj) /*ShowUIWithAnim*/
+	public void ShowUIWithAnim(GameObject _obj)
 	{
 		_obj.SetActive(true);
 		Animator _animator = _obj.GetComponentInChildren<Animator>();
@@ -292,7 +290,7 @@ public class UIController : MonoBehaviour
 	/// Функция скрытия UI объекта с анимацией.
 	/// </summary>
 	/// <param name="obj">Объект UI</param>
-	public void HideUIWithAnim(GameObject _obj) /*HideUIWithAnim*/
+	public void HideUIWithAnim(GameObject _obj)
 	{
 		_obj.SetActive(false);
 	}
@@ -301,13 +299,13 @@ public class UIController : MonoBehaviour
 	/// Функция отображения UI объекта с задержкой.
 	/// </summary>
 	/// <param name="obj">Объект UI</param>
-	public void ShowUIWithTimeOut(GameObject _obj) /*ShowUIWithTimeOut*/
+	public void ShowUIWithTimeOut(GameObject _obj)
 	{
 		m_CurrentAnimUIObj = _obj;
 		Invoke("showInvoke", m_AnimTimeOut);
 	}
 
-	private void showInvoke() /*showInvoke*/
+	private void showInvoke()
 	{
 		m_CurrentAnimUIObj.SetActive(true);
 		Animator _animator = m_CurrentAnimUIObj.GetComponentInChildren<Animator>();
@@ -321,7 +319,7 @@ public class UIController : MonoBehaviour
 	/// Функция скрытия UI объекта с задержкой.
 	/// </summary>
 	/// <param name="obj">Объект UI</param>
-	public void hideUIUIWithTimeOut(GameObject _obj) /*hideUIUIWithTimeOut*/
+	public void hideUIUIWithTimeOut(GameObject _obj)
 	{
 		m_CurrentAnimUIObj = _obj;
 		Invoke("hideInvoke", m_AnimTimeOut);
@@ -332,7 +330,7 @@ public class UIController : MonoBehaviour
 		}
 	}
 
-	private void hideInvoke() /*hideInvoke*/
+	private void hideInvoke()
 	{
 		m_CurrentAnimUIObj.SetActive(false);
 	}

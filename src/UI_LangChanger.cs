@@ -1,33 +1,27 @@
 using UnityEngine;
 
 public class UI_LangChanger : MonoBehaviour {
-	#region NATIVE_CALLBACKS
 	public const string locCodeRus = "ru_ru";
 	public const string locCodeEng = "en_us";
 	public const string LOC_CODE_PREFS = "CurrentLocalisationCode";
-	#endregion
 
-	#region NATIVE_EVENTS
-	public void ChangeLangCodeToRus() /*ChangeLangCodeToRus*/ {
+	public void ChangeLangCodeToRus() {
 		PlayerPrefs.SetString(LOC_CODE_PREFS, locCodeRus);
 	}
 
-	public void ChangeLangCodeToEng() /*ChangeLangCodeToEng*/ {
+	public void ChangeLangCodeToEng() {
 		PlayerPrefs.SetString(LOC_CODE_PREFS, locCodeEng);
 	}
 
-	public static string GetLangCode() /*GetLangCode*/ {
+	public static string GetLangCode() {
 		return PlayerPrefs.GetString(LOC_CODE_PREFS, locCodeEng);
 	}
-	#endregion
 
-	#region NATIVE_REFERENCE_TO
 	/// <summary>
 	/// Перезагрузка текстов после смены языка
 	/// </summary>
 	[SerializeField]
 	private UI_TextLoader uiTextLoader;
-	#endregion
 
 	private void Start() {
 		int isFirstRunned = PlayerPrefs.GetInt("isFirstGameStart", 1);

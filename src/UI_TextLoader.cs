@@ -9,24 +9,20 @@ public class UI_TextLoader : MonoBehaviour {
 	/// XML => Humanify
 	/// </summary>
 	[SerializeField]
-	private string[] XML_DataName; /*XML_DataName*/
+	private string[] XML_DataName;
 	/// <summary>
 	/// Кто нужно переименовать
 	/// </summary>
 	[SerializeField]
-	private Text[] UI_ObjectText; /*UI_ObjectText*/
+	private Text[] UI_ObjectText;
 	#endregion
 
-	#region NATIVE_CONSTANTS
-	private const string mainFolderName = "Localisation"; /*mainFolderName*/
-	private const string fileName = "ui_text"; /*fileName*/
-	#endregion
+	private const string mainFolderName = "Localisation";
+	private const string fileName = "ui_text";
 
-	private string curLocalCode = UI_LangChanger.locCodeEng; /*curLocalCode*/
+	private string curLocalCode = UI_LangChanger.locCodeEng;
 
-	#region NATIVE_CONSTANTS
-	private const string xmlFieldName = "text"; /*xmlFieldName*/
-	#endregion
+	private const string xmlFieldName = "text";
 
 	private void Start()
 	{
@@ -36,7 +32,7 @@ public class UI_TextLoader : MonoBehaviour {
 	/// <summary>
 	/// Загрузить локализацию из XML файла
 	/// </summary>
-	public void LoadLocalisation() /*LoadLocalisation*/ {
+	public void LoadLocalisation() {
 		curLocalCode = UI_LangChanger.GetLangCode();
 		XmlTextReader reader = null;
 
