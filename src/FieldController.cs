@@ -277,11 +277,11 @@ public class FieldController : MonoBehaviour
             if (Random.Range(0, 1f) <= careAxeChance && ScoreController.Current > scoreToAllowSpawnAxe)
             {
                 float respawnX = Random.Range(-constraints.x, constraints.x);
-                UIWarningSetup.canvas = UIController.GameUI1;
+                UIWarningSetup.canvas = UIController.GameUI;
                 UIWarningSetup.objPos = new Vector3(respawnX, e.transform.position.y);
 
                 if (warningOfCareObj)
-                    Spawn(warningOfCareObj, 0, 0, UIController.WarningUIField1.transform);
+                    Spawn(warningOfCareObj, 0, 0, UIController.WarningUIField.transform);
 
                 if (rotatebleCareAxe)
                     Spawn(rotatebleCareAxe, respawnX, e.transform.position.y, e.transform);

@@ -14,7 +14,7 @@ public class UIController : MonoBehaviour
 	[Header("Игровое")]
 	[SerializeField]
 	private Canvas m_GameUI;
-	private static Canvas GameUI;
+	private static Canvas gameUI;
 
 	[Header("Уведомление об активации бонуса")]
 	[SerializeField]
@@ -49,8 +49,8 @@ public class UIController : MonoBehaviour
 	[Header("Область для предупреждения")]
 	[SerializeField]
 	private GameObject m_WarningUIField;
-	private static GameObject WarningUIField;
-	public static GameObject WarningUIField1 { get { return WarningUIField; } }
+	private static GameObject warningUIField;
+	public static GameObject WarningUIField { get { return warningUIField; } }
 
 	[Header("Результат в процессе игры")]
 	[SerializeField]
@@ -109,17 +109,17 @@ public class UIController : MonoBehaviour
 	/// Получает канвас игрового UI.
 	/// </summary>
 	/// <value>Канвас игрового UI.</value>
-	public static Canvas GameUI1 { get { return GameUI; } }
+	public static Canvas GameUI { get { return gameUI; } }
 	#endregion
 	private void Start()
 	{
 		if(m_WarningUIField)
 		{
-			WarningUIField = m_WarningUIField;
+			warningUIField = m_WarningUIField;
 		}
 
 		if(m_GameUI) {
-			GameUI = m_GameUI;
+			gameUI = m_GameUI;
 		}
 
 		SetLangButtonIntaractable ();
