@@ -156,15 +156,15 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void BtnSelectControlClick(int typID)
     {
-        if (typID == 3)
+        if (typID == (int)PlayerController.typeOfControl.TILT)
         {
 			playerControl.curControlType = PlayerController.typeOfControl.TILT;
-            PlayerPrefs.SetInt("PlayerControlStyle", 3);
+            PlayerPrefs.SetInt("PlayerControlStyle", (int)PlayerController.typeOfControl.TILT);
         }
         else
         {
             playerControl.curControlType = PlayerController.typeOfControl.TOUCHPAD;
-            PlayerPrefs.SetInt("PlayerControlStyle", 2);
+            PlayerPrefs.SetInt("PlayerControlStyle", (int)PlayerController.typeOfControl.TOUCHPAD);
         }
         LoadPlayerControlStyle();
     }
@@ -174,20 +174,20 @@ public class GameController : MonoBehaviour
     /// </summary>
     void LoadPlayerControlStyle()
     {
-        int temp = PlayerPrefs.GetInt("PlayerControlStyle", 2);
-        if (temp == 3)
+        int savedStyle = PlayerPrefs.GetInt("PlayerControlStyle", (int)PlayerController.typeOfControl.TOUCHPAD);
+        if (savedStyle == (int)PlayerController.typeOfControl.TILT)
         {
             ui.SetStateForSelectTouch(true);
             ui.SetStateForSelectTilt(false);
             playerControl.curControlType = PlayerController.typeOfControl.TILT;
-            PlayerPrefs.SetInt("PlayerControlStyle", 3);
+            PlayerPrefs.SetInt("PlayerControlStyle", (int)PlayerController.typeOfControl.TILT);
         }
         else
         {
             ui.SetStateForSelectTouch(false);
             ui.SetStateForSelectTilt(true);
             playerControl.curControlType = PlayerController.typeOfControl.TOUCHPAD;
-            PlayerPrefs.SetInt("PlayerControlStyle", 2);
+            PlayerPrefs.SetInt("PlayerControlStyle", (int)PlayerController.typeOfControl.TOUCHPAD);
         }
     }
 
