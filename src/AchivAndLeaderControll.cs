@@ -113,7 +113,7 @@ public class AchivAndLeaderControll : MonoBehaviour {
                     ScoreController.Reset(true);
                     UIController.UpdateScoreUIByBest();
                     _isLoadScoreFromGPGS = false;
-                    MobileNativeMessage msg_2 = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("text_action_succes"));
+                    MobileNativeMessage msg = new MobileNativeMessage(UI_TextLoader.LoadLocalisation("msg_head"), UI_TextLoader.LoadLocalisation("text_action_succes"));
                 }
                 catch (Exception e)
                 {

@@ -11,7 +11,7 @@ public class CollectOrDestroy : MonoBehaviour {
             SoundControl.TryPlaySoundStatic(gameObject);
             // A collider tagged as the player must carry a PlayerController.
             PlayerController controller = collision.gameObject.GetComponent<PlayerController>();
-            controller.DestroyOrCollectObject(gameObject.transform.gameObject);
+            controller.DestroyOrCollectObject(gameObject);
             // Retagging makes later trigger entries ignored, so each object is handled once.
             gameObject.tag = FieldController.INACTIVE_OBJ_TAG;
         }

@@ -10,7 +10,7 @@ public class HandSeeItScript : MonoBehaviour {
     {
         // A missing key defaults to 1, so the hint shows until HideHandSeeIt stores 0, which
         // persists across launches.
-        gameObject.SetActive(PlayerPrefs.GetInt(HAND_SEE_IT_STATE_SHOP, 1) > 0 ? true:false);
+        gameObject.SetActive(PlayerPrefs.GetInt(HAND_SEE_IT_STATE_SHOP, 1) > 0);
     }
 
     /// <summary>

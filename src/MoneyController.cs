@@ -42,7 +42,7 @@ public static class MoneyController {
 	}
 
 	public static bool IsEnoughMoney (int valToRemove) {
-		return (GetCurrent () - valToRemove) >= 0 ? true : false;
+		return (GetCurrent () - valToRemove) >= 0;
 	}
 
 	public static void Remove (int val) {

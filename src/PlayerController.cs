@@ -228,7 +228,7 @@ public class PlayerController : MonoBehaviour {
     {
         if (plBody && plBody.gravityScale + slowPower < minSpeed)
             plBody.gravityScale += slowPower;
-        else if (plBody ) plBody.gravityScale = (minSpeed);
+        else if (plBody) plBody.gravityScale = minSpeed;
     }
 
     public void SetPlayerVisible(bool isVisible)
@@ -290,7 +290,7 @@ public class PlayerController : MonoBehaviour {
                             }
                             else
                             {
-                                playerIdleTime += 1 * Time.fixedDeltaTime;
+                                playerIdleTime += Time.fixedDeltaTime;
                             }
                         }
                     }
@@ -322,7 +322,7 @@ public class PlayerController : MonoBehaviour {
                             }
                             else
                             {
-                                playerIdleTime += 1 * Time.fixedDeltaTime;
+                                playerIdleTime += Time.fixedDeltaTime;
                             }
                         }
                     }
@@ -436,7 +436,7 @@ public class PlayerController : MonoBehaviour {
                 animr.SetBool(animDestrVar, true);
 
             // Delayed by timeToDestroy so the destroy animation set just above can play.
-            Destroy(obj.gameObject, timeToDestroy);
+            Destroy(obj, timeToDestroy);
         }
     }
 

@@ -16,10 +16,6 @@ public class PlayerEffectManager : MonoBehaviour
 
     public static bool IsNeedEffect { private get; set; }
 
-    public PlayerEffectManager()
-    {
-
-    }
     void Start ()
     {
         if (m_Trail)

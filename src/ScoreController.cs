@@ -144,12 +144,6 @@ public static class ScoreController
     /// </summary>
     public static void SetBest()
     {
-        int bestScoreOriginal = 0;
-
-        bestScoreOriginal += PlayerPrefs.GetInt(NAME_BS_1, 0);
-        bestScoreOriginal += PlayerPrefs.GetInt(NAME_BS_2, 0);
-        bestScoreOriginal += PlayerPrefs.GetInt(NAME_BS_3, 0);
-
         // Writes the whole current total under NAME_BS_1, and only when it is above Best.
         if ( Best < GetSS())
             PlayerPrefs.SetInt(NAME_BS_1, GetSS());

@@ -191,7 +191,7 @@ public class ShopManager : MonoBehaviour
 
 	private bool IsSkinByed(int skinID)
 	{
-		return PlayerPrefs.GetInt(DATA_BSS + skinID, 0) == 1 ? true : false;
+		return PlayerPrefs.GetInt(DATA_BSS + skinID, 0) == 1;
 	}
 
 	private void BuySkin(int skinID)

@@ -42,7 +42,7 @@ public class SoundControl : MonoBehaviour
 	/// </summary>
 	public static bool IsSFXOn
 	{
-		get { return PlayerPrefs.GetInt(SFX_CONST, 1) == 1 ? true : false; }
+		get { return PlayerPrefs.GetInt(SFX_CONST, 1) == 1; }
 	}
 
 	/// <summary>
@@ -50,7 +50,7 @@ public class SoundControl : MonoBehaviour
 	/// </summary>
 	public static bool IsSoundOn
 	{
-		get { return PlayerPrefs.GetInt(SOUND_CONST, 1) == 1 ? true : false; }
+		get { return PlayerPrefs.GetInt(SOUND_CONST, 1) == 1; }
 	}
 
 	[Header("> UI")]

@@ -150,20 +150,12 @@ public class TimeRewardManager : MonoBehaviour
 
     int MinutesToReward(DateTime now, DateTime lst)
     {
-        TimeSpan compTime;
-
-        compTime = now - lst;
-
-
-        return (int)compTime.TotalMinutes;
+        return (int)(now - lst).TotalMinutes;
     }
 
     bool IsTimeToReward(float timeOut, DateTime now, DateTime lst)
     {
-
-        TimeSpan compTime;
-
-        compTime = now - lst;
+        TimeSpan compTime = now - lst;
 
         // A later year, month or day also counts: saved 23:50, now 00:05 the next day gives true
         // after 15 minutes.
@@ -192,9 +184,7 @@ public class TimeRewardManager : MonoBehaviour
 
         // ParseExact throws FormatException if the stored text does not match TIME_FORMAT; the
         // invariant culture keeps save and load symmetric.
-        DateTime resultTime = DateTime.ParseExact(lastRewardTime, TIME_FORMAT, CultureInfo.InvariantCulture);
-
-        return resultTime;
+        return DateTime.ParseExact(lastRewardTime, TIME_FORMAT, CultureInfo.InvariantCulture);
     }
 
     #endregion
